@@ -111,7 +111,7 @@ namespace UnityEngine
         {
             var d = radians * 180 / Math.PI % 360;
             if (d < 0) d += 360;
-            return d > 359.9999 ? 0 : (float)d;
+            return d > 359.9999 ? 0 : (float)d + 0f;
         }
 
         private static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
