@@ -103,7 +103,7 @@ public class TankScript : MonoBehaviour {
             GamePlayScript gameScript = GameObject.Find("Control").GetComponent<GamePlayScript>();
 
             // Update color of the tanks body to a gray color
-            transform.FindChild("Body").FindChild("Cube").GetComponent<Renderer>().material.color = new Color(0.5f, 0.5f, 0.5f);
+            transform.FindChild("Body").FindChild("Body").GetComponent<Renderer>().material.color = new Color(0.5f, 0.5f, 0.5f);
 
             // Only a tank destroyed during its own turn passes the turn on. Other tanks wait for
             // the normal flow.
