@@ -11,8 +11,6 @@ namespace UnityEngine
         public float magnitude => MathF.Sqrt(x * x + y * y);
 
         public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
-
-        public override string ToString() => $"({x:0.##}, {y:0.##})";
     }
 
     public struct Vector3

@@ -239,10 +239,6 @@ namespace UnityEngine
         public Rect rect => new Rect(-sizeDelta.x / 2, -sizeDelta.y / 2, sizeDelta.x, sizeDelta.y);
     }
 
-    public class Behaviour : Component
-    {
-    }
-
     public class Collider : Component
     {
         public bool isTrigger;
@@ -269,7 +265,7 @@ namespace UnityEngine
         public Material material;
     }
 
-    public class Camera : Behaviour
+    public class Camera : Component
     {
         public static Camera main => GameObject.FindGameObjectsWithTag("MainCamera").Select(go => go.GetComponent<Camera>()).FirstOrDefault(c => c != null);
 

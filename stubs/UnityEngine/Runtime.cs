@@ -2,7 +2,7 @@
 // game time, saved settings for the run, and the application's scene loading.
 namespace UnityEngine
 {
-    public enum KeyCode { None = 0, Escape = 27 }
+    public enum KeyCode { Escape = 27 }
 
     public static class Input
     {
