@@ -139,6 +139,13 @@ public class GamePlayScript : MonoBehaviour
             yield return new WaitForEndOfFrame();
         }
 
+        uiControl.DisableAllButtons();
+
+        if (waitBeforeNext)
+        {
+            yield return new WaitForSeconds(2);
+        }
+
         // InterruptNextPlayerIfPending sets this flag to cancel the switch and keep the current
         // player's turn.
         if (interruptNexPlayer)
@@ -146,13 +153,6 @@ public class GamePlayScript : MonoBehaviour
             interruptNexPlayer = false;
             StopCoroutine(NextPlayer(false));
             yield break;
-        }
-
-        uiControl.DisableAllButtons();
-
-        if (waitBeforeNext)
-        {
-            yield return new WaitForSeconds(2);
         }
 
         uiControl.playersCam.SetActive(false);

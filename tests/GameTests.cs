@@ -1,3 +1,4 @@
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -127,6 +128,22 @@ public class GameTests : Play
         Assert.NotSame(first, Current);
         Assert.NotNull(GameObject.Find("Overlay"));
         Assert.Equal("2/2", Text("ActionsLeft"));
+    }
+
+    [Fact]
+    public void AnInterruptDuringTheTwoSecondsKeepsTheTurnAndTheNextSwitchStillPasses()
+    {
+        Open();
+        var first = Current;
+        Do("click BtnForward", "click ForwardOK", "click BtnForward", "click ForwardOK", "wait 20");
+        // The reset-actions bonus, as a cube picked up in this pause gives it.
+        typeof(TankScript).GetMethod("BonusResetActionsCount", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(TankOf(first), null);
+        Do("click BonusOK", "wait 60");
+        Assert.Same(first, Current);
+        Assert.Equal("2/2", Text("ActionsLeft"));
+
+        PassTurn();
+        Assert.NotSame(first, Current);
     }
 
     [Fact]
