@@ -125,6 +125,10 @@ public class GamePlayScript : MonoBehaviour
 
     public IEnumerator NextPlayer(bool waitBeforeNext)
     {
+        // A switch already pending ends this turn; a second one would skip the next player.
+        if (isNextPlayerPending)
+            yield break;
+
         isNextPlayerPending = true;
 
         if (countdown != null)

@@ -201,6 +201,19 @@ public class GameTests : Play
     }
 
     [Fact]
+    public void TankDestroyedByItsLastActionPassesTheTurnOnce()
+    {
+        Do("click Btn4Players");
+        Open("map4.01", actions: 1);
+        var index = Array.IndexOf(Players, Current);
+        TankOf(Current).health = 10;
+        Do("click BtnForward", "slide ForwardPowerSlider 15", "click ForwardOK", "wait 200");
+
+        Assert.True(TankOf(Players[index]).isDestroyed);
+        Assert.Same(Players[(index + 1) % 4], Current);
+    }
+
+    [Fact]
     public void PlayStopsWithOneTankLeft()
     {
         Open();
