@@ -31,7 +31,7 @@ public class BonusCube : MonoBehaviour
     {
         // x lands in -25..24 and z in -44..35, because Next(n) returns 0..n-1. This is the same
         // area CreateBonusCube uses.
-        transform.position = new Vector3((float)r.Next(50) - 25, 1, (float)r.Next(80) - 44);
+        transform.position = new Vector3(r.Next(50) - 25, 1, r.Next(80) - 44);
     }
 
     /// <summary>

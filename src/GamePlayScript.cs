@@ -310,7 +310,7 @@ public class GamePlayScript : MonoBehaviour
     private void CreateBonusCube()
     {
         Instantiate(bonusCube,
-            new Vector3((float)random.Next(50) - 25, 1, (float)random.Next(80) - 44),
+            new Vector3(random.Next(50) - 25, 1, random.Next(80) - 44),
             Quaternion.identity);
     }
 

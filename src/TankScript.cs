@@ -191,7 +191,7 @@ public class TankScript : MonoBehaviour {
     /// Fire
     /// </summary>
     public void Fire() {
-        GameObject bullet = Instantiate(bulletPrefab) as GameObject;
+        GameObject bullet = Instantiate(bulletPrefab);
 
         Transform turretTransform = transform.FindChild("Turret");
         Transform cannonHoleTransform = turretTransform.FindChild("CannonHole");
