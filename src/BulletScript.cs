@@ -14,7 +14,7 @@ public class BulletScript : MonoBehaviour
     // Update is called once per frame
     void Update ()
     {
-        transform.Translate(new Vector3(0, 1, 0), Space.Self);
+        transform.Translate(Vector3.up, Space.Self);
     }
 
     private void OnTriggerEnter(Collider other)

@@ -103,7 +103,7 @@ public class TankScript : MonoBehaviour {
             GamePlayScript gameScript = GameObject.Find("Control").GetComponent<GamePlayScript>();
 
             // Update color of the tanks body to a gray color
-            transform.FindChild("Body").FindChild("Body").GetComponent<Renderer>().material.color = new Color(0.5f, 0.5f, 0.5f);
+            transform.FindChild("Body").FindChild("Body").GetComponent<Renderer>().material.color = Color.gray;
 
             // Only a tank destroyed during its own turn passes the turn on. Other tanks wait for
             // the normal flow.
@@ -145,8 +145,8 @@ public class TankScript : MonoBehaviour {
             healthBar.transform.localScale = new Vector3(-1, -1, -1);
         } else {
             healthBar.transform.position = transform.position + new Vector3(-3f, 2f, 0);
-            healthBar.transform.localRotation = Quaternion.Euler(0, 0, 0);
-            healthBar.transform.localScale = new Vector3(1f, 1f, 1f);
+            healthBar.transform.localRotation = Quaternion.identity;
+            healthBar.transform.localScale = Vector3.one;
         }
     }
 
