@@ -10,14 +10,14 @@ public class UIControl : MonoBehaviour {
     [HideInInspector]
     public GameObject forwardPrompt;               // GameObject of the forward prompt
     [HideInInspector]
-    public CompassScript turnTankSlider;           // GameObject of the slider of turn tank's body
+    public CompassScript turnTankCompass;          // Compass of turn tank's body
     [HideInInspector]
     public Text turnTankText;                      // GameObject of the text of turn tank's body
 
     [HideInInspector]
     public GameObject turnTankPrompt;              // GameObject of the turn tank's body prompt
     [HideInInspector]
-    public CompassScript turnTurretSlider;         // GameObject of the slider of turn turret
+    public CompassScript turnTurretCompass;        // Compass of turn turret
     [HideInInspector]
     public Text turnTurretText;                    // GameObject of the text of turn turret
 
@@ -47,11 +47,11 @@ public class UIControl : MonoBehaviour {
 
         turnTankPrompt = GameObject.Find("Canvas").transform.FindChild("TurnTankPrompt").gameObject;
         turnTankText = turnTankPrompt.transform.FindChild("TurnTankText").GetComponent<Text>();
-        turnTankSlider = turnTankPrompt.transform.FindChild("Compass").GetComponent<CompassScript>();
+        turnTankCompass = turnTankPrompt.transform.FindChild("Compass").GetComponent<CompassScript>();
 
         turnTurretPrompt = GameObject.Find("Canvas").transform.FindChild("TurnTurretPrompt").gameObject;
         turnTurretText = turnTurretPrompt.transform.FindChild("TurnTurretText").GetComponent<Text>();
-        turnTurretSlider = turnTurretPrompt.transform.FindChild("Compass").GetComponent<CompassScript>();
+        turnTurretCompass = turnTurretPrompt.transform.FindChild("Compass").GetComponent<CompassScript>();
 
         overlay = GameObject.Find("Canvas").transform.FindChild("Overlay").GetComponent<Image>();
 
@@ -91,14 +91,14 @@ public class UIControl : MonoBehaviour {
     /// Updates text for the turn tank
     /// </summary>
     public void UpdateTurnTankText() {
-        turnTankText.text = "Turn tank to absolute direction: " + turnTankSlider.GetDirection().ToString();
+        turnTankText.text = "Turn tank to absolute direction: " + turnTankCompass.GetDirection().ToString();
     }
 
     /// <summary>
     /// Updates text for the turn turret
     /// </summary>
     public void UpdateTurnTurretText() {
-        turnTurretText.text = "Turn turret to absolute direction: " + turnTurretSlider.GetDirection().ToString();
+        turnTurretText.text = "Turn turret to absolute direction: " + turnTurretCompass.GetDirection().ToString();
     }
 
     /// <summary>
@@ -216,7 +216,7 @@ public class UIControl : MonoBehaviour {
     /// Click on OK Button in TurnTank prompt
     /// </summary>
     public void TurnTankButtonOK() {
-        currentPlayer.GetComponent<TankScript>().TurnTank(turnTankSlider.GetDirection());
+        currentPlayer.GetComponent<TankScript>().TurnTank(turnTankCompass.GetDirection());
         currentPlayer.GetComponent<TankScript>().isMoving = true;
 
         HideTurnTankPrompt();
@@ -227,7 +227,7 @@ public class UIControl : MonoBehaviour {
     /// Click on OK Button in TurnTurret prompt
     /// </summary>
     public void TurnTurretButtonOK() {
-        currentPlayer.GetComponent<TankScript>().TurnTurret(turnTurretSlider.GetDirection());
+        currentPlayer.GetComponent<TankScript>().TurnTurret(turnTurretCompass.GetDirection());
         currentPlayer.GetComponent<TankScript>().isMoving = true;
 
         HideTurnTurretPrompt();
@@ -267,7 +267,7 @@ public class UIControl : MonoBehaviour {
     /// Lowers turn tank direction by one degree
     /// </summary>
     public void LowerTurnTank() {
-        turnTankSlider.SetDirection(turnTankSlider.GetDirection() - 1);
+        turnTankCompass.SetDirection(turnTankCompass.GetDirection() - 1);
         UpdateTurnTankText();
     }
 
@@ -275,7 +275,7 @@ public class UIControl : MonoBehaviour {
     /// Raises turn tank direction by one degree
     /// </summary>
     public void HigherTurnTank() {
-        turnTankSlider.SetDirection(turnTankSlider.GetDirection() + 1);
+        turnTankCompass.SetDirection(turnTankCompass.GetDirection() + 1);
         UpdateTurnTankText();
     }
 
@@ -283,7 +283,7 @@ public class UIControl : MonoBehaviour {
     /// Lowers turn turret direction by one degree
     /// </summary>
     public void LowerTurnTurret() {
-        turnTurretSlider.SetDirection(turnTurretSlider.GetDirection() - 1);
+        turnTurretCompass.SetDirection(turnTurretCompass.GetDirection() - 1);
         UpdateTurnTurretText();
     }
 
@@ -291,7 +291,7 @@ public class UIControl : MonoBehaviour {
     /// Raises turn turret direction by one degree
     /// </summary>
     public void HigherTurnTurret() {
-        turnTurretSlider.SetDirection(turnTurretSlider.GetDirection() + 1);
+        turnTurretCompass.SetDirection(turnTurretCompass.GetDirection() + 1);
         UpdateTurnTurretText();
     }
 
@@ -301,12 +301,12 @@ public class UIControl : MonoBehaviour {
     public void SetUIValuesToLastPlayers() {
         TankScript tankScript = currentPlayer.GetComponent<TankScript>();
         forwardPowerSlider.value = tankScript.lastSpeed;
-        turnTankSlider.SetDirection(tankScript.lastTankDirection);
-        turnTurretSlider.SetDirection(tankScript.lastTurretDirection);
+        turnTankCompass.SetDirection(tankScript.lastTankDirection);
+        turnTurretCompass.SetDirection(tankScript.lastTurretDirection);
         // The compass arrows are rotated directly, because SetDirection alone is not relied on to
         // move them.
-        turnTankSlider.gameObject.transform.FindChild("Arrow").transform.rotation = Quaternion.Euler(new Vector3(0, 0, tankScript.lastTankDirection));
-        turnTurretSlider.gameObject.transform.FindChild("Arrow").transform.rotation = Quaternion.Euler(new Vector3(0, 0, tankScript.lastTurretDirection));
+        turnTankCompass.gameObject.transform.FindChild("Arrow").transform.rotation = Quaternion.Euler(new Vector3(0, 0, tankScript.lastTankDirection));
+        turnTurretCompass.gameObject.transform.FindChild("Arrow").transform.rotation = Quaternion.Euler(new Vector3(0, 0, tankScript.lastTurretDirection));
         UpdateAllTexts();
     }
 
