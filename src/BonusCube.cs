@@ -9,14 +9,14 @@ public class BonusCube : MonoBehaviour
 {
     private GamePlayScript gamePlayScript;
 
-    private System.Random r;
+    private System.Random random;
 
     // Use this for initialization
     private void Start ()
     {
         gamePlayScript = GameObject.Find("Control").GetComponent<GamePlayScript>();
         // Uses the game's shared Random instead of creating its own.
-        r = gamePlayScript.random;
+        random = gamePlayScript.random;
     }
 
     private void Update()
@@ -31,7 +31,7 @@ public class BonusCube : MonoBehaviour
     {
         // x lands in -25..24 and z in -44..35, because Next(n) returns 0..n-1. This is the same
         // area CreateBonusCube uses.
-        transform.position = new Vector3(r.Next(50) - 25, 1, r.Next(80) - 44);
+        transform.position = new Vector3(random.Next(50) - 25, 1, random.Next(80) - 44);
     }
 
     /// <summary>

@@ -22,7 +22,7 @@ public class GamePlayScript : MonoBehaviour
 
     private Coroutine countdown;
 
-    private bool interruptNexPlayer;
+    private bool interruptNextPlayer;
 
     private bool pauseCountdown;
 
@@ -152,9 +152,9 @@ public class GamePlayScript : MonoBehaviour
 
         // InterruptNextPlayerIfPending sets this flag to cancel the switch and keep the current
         // player's turn.
-        if (interruptNexPlayer)
+        if (interruptNextPlayer)
         {
-            interruptNexPlayer = false;
+            interruptNextPlayer = false;
             StopCoroutine(NextPlayer(false));
             yield break;
         }
@@ -214,7 +214,7 @@ public class GamePlayScript : MonoBehaviour
     {
         // The display counts down to 0 before the turn ends. For 45 it shows 45..0, which is about
         // 46 seconds.
-        int _time = time;
+        int secondsLeft = time;
         while (true)
         {
             // While paused, the current number stays on screen and the second is not counted.
@@ -223,12 +223,12 @@ public class GamePlayScript : MonoBehaviour
                 yield return new WaitForEndOfFrame();
             }
 
-            countdownText.text = _time.ToString();
+            countdownText.text = secondsLeft.ToString();
 
             yield return new WaitForSeconds(1);
-            _time--;
+            secondsLeft--;
 
-            if (_time < 0)
+            if (secondsLeft < 0)
             {
                 CountdownStop();
                 StartCoroutine(NextPlayer(false));
@@ -302,7 +302,7 @@ public class GamePlayScript : MonoBehaviour
         if (isNextPlayerPending)
         {
             isNextPlayerPending = false;
-            interruptNexPlayer = true;
+            interruptNextPlayer = true;
             CountdownStart();
         }
     }
@@ -359,8 +359,8 @@ public class GamePlayScript : MonoBehaviour
             wall.transform.Translate(new Vector3(0, -2.5f, 0));
         }
 
-        GameObject[] dwalls = GameObject.FindGameObjectsWithTag("Destroyable Wall");
-        foreach (var wall in dwalls)
+        GameObject[] destroyableWalls = GameObject.FindGameObjectsWithTag("Destroyable Wall");
+        foreach (var wall in destroyableWalls)
         {
             wall.transform.Translate(new Vector3(0, -2.5f, 0));
         }
@@ -379,8 +379,8 @@ public class GamePlayScript : MonoBehaviour
             wall.transform.Translate(new Vector3(0, 2.5f, 0));
         }
 
-        GameObject[] dwalls = GameObject.FindGameObjectsWithTag("Destroyable Wall");
-        foreach (var wall in dwalls)
+        GameObject[] destroyableWalls = GameObject.FindGameObjectsWithTag("Destroyable Wall");
+        foreach (var wall in destroyableWalls)
         {
             wall.transform.Translate(new Vector3(0, 2.5f, 0));
         }

@@ -50,13 +50,13 @@ public class MenuControlScript : MonoBehaviour
     public void SetMapsAll()
     {
         // The order is maps2, then maps4, then maps6. The strip is laid out in this order.
-        GameObject[] all_maps = new GameObject[maps2.Length + maps4.Length + maps6.Length];
+        GameObject[] allMaps = new GameObject[maps2.Length + maps4.Length + maps6.Length];
 
-        maps2.CopyTo(all_maps, 0);
-        maps4.CopyTo(all_maps, maps2.Length);
-        maps6.CopyTo(all_maps, maps2.Length + maps4.Length);
+        maps2.CopyTo(allMaps, 0);
+        maps4.CopyTo(allMaps, maps2.Length);
+        maps6.CopyTo(allMaps, maps2.Length + maps4.Length);
 
-        SetMaps(all_maps);
+        SetMaps(allMaps);
     }
 
     /// <summary>

@@ -59,8 +59,8 @@ public class TankScript : MonoBehaviour {
         healthBar = Instantiate(healthBar);
         healthBar.transform.SetParent(GameObject.Find("CanvasCamera").transform);
         healthBar.transform.localScale = Vector3.one;
-        Color color2 = new Color(color.r, color.g, color.b, 0.5f);
-        healthBar.transform.FindChild("Fill Area").FindChild("Fill").GetComponent<Image>().color = color2;
+        Color fillColor = new Color(color.r, color.g, color.b, 0.5f);
+        healthBar.transform.FindChild("Fill Area").FindChild("Fill").GetComponent<Image>().color = fillColor;
 
         gamePlayScript = GameObject.Find("Control").GetComponent<GamePlayScript>();
     }
