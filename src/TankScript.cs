@@ -99,16 +99,13 @@ public class TankScript : MonoBehaviour {
         if (!isDestroyed && health <= 0) {
             isDestroyed = true;
 
-            UIControl uiControl = GameObject.Find("ControlHUD").GetComponent<UIControl>();
-            GamePlayScript gameScript = GameObject.Find("Control").GetComponent<GamePlayScript>();
-
             // Update color of the tanks body to a gray color
             transform.FindChild("Body").FindChild("Body").GetComponent<Renderer>().material.color = Color.gray;
 
             // Only a tank destroyed during its own turn passes the turn on. Other tanks wait for
             // the normal flow.
             if (uiControl.currentPlayer.Equals(gameObject)) {
-                StartCoroutine(gameScript.NextPlayer(false));
+                StartCoroutine(gamePlayScript.NextPlayer(false));
             }
         }
 
@@ -128,8 +125,6 @@ public class TankScript : MonoBehaviour {
     }
 
     void LateUpdate() {
-        UIControl uiControl = GameObject.Find("ControlHUD").GetComponent<UIControl>();
-
         Transform cam = uiControl.currentPlayer.transform.FindChild("Turret").FindChild("Camera");
 
         healthBar.gameObject.SetActive(true);
